@@ -2,11 +2,9 @@ using RimWorld;
 using System;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.Profiling;
 using Verse;
 using Verse.Sound;
-using Harmony;
-using Verse.Grammar;
+using HarmonyLib;
 
 namespace NineTailedFox
 {
@@ -15,7 +13,7 @@ namespace NineTailedFox
     {
         static NineTailedFox()
         {
-            var harmony = HarmonyInstance.Create("com.rimworld.Evtevel.NineTailedFox");
+            var harmony = new Harmony("com.rimworld.Evtevel.NineTailedFox");
             harmony.PatchAll(Assembly.GetExecutingAssembly());
         }
     }
